@@ -23,7 +23,7 @@ namespace IdServer
 
     public Identifier get (string _userName)
     {
-      IdentifierView identifier = (IdentifierView) model.get(_userName);
+      IdentifierView identifier = (IdentifierView) viewModel.get(_userName);
       return identifier;
     }
 
