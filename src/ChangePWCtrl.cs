@@ -10,7 +10,7 @@ namespace IdServer
       Identifier identifier = identifierMgr.get(_object.userName);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null, (int)ErrorId.INVALID_EMAIL);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier.accountId == sessionInfo.accountId, (int)ErrorId.INVALID_SESSION_ACCOUNT_ID);
-      ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier.password == _object.oldPW, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
+      ApplicationManager.ErrorCtrl.assert(sessionInfo, BCrypt.Net.BCrypt.Verify(_object.oldPW, identifier.password), (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
 
       identifier.password = _object.newPW;
 

@@ -40,7 +40,7 @@ namespace IdServer
       setPrimaryKeys(_object);
       addParameter("accountId", _object.accountId);
       addParameter("userId", _object.userId);
-      addParameter("password", _object.password);
+      addParameter("password", BCrypt.Net.BCrypt.HashPassword(_object.password));
       return;
     }
   }

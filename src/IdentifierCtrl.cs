@@ -37,7 +37,7 @@ namespace IdServer
     public JWTMiddleWare.JWT signIn (string _email, string _password)
     {
       IdentifierView identifier = (IdentifierView)viewModel.get(_email);
-      if (identifier == null || identifier.password != _password)
+      if (identifier == null || !BCrypt.Net.BCrypt.Verify(_password, identifier.password))
         throw new Exception(ErrorCtrl.errorMsg(sessionInfo, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD));
 
       AccountMgr accountMgr = new AccountMgr();
@@ -70,7 +70,7 @@ namespace IdServer
     {
       IdentifierView identifier = (IdentifierView)viewModel.get(_email);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && identifier.accountId == sessionInfo.accountId, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
-      ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && identifier.password == _password, (int) ErrorId.INVALID_USERNAME_OR_PASSWORD);
+      ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && BCrypt.Net.BCrypt.Verify(_password, identifier.password), (int) ErrorId.INVALID_USERNAME_OR_PASSWORD);
     }
 
     public JWTMiddleWare.JWT signIn2(int _accountId, string _email, string _password)
@@ -80,7 +80,7 @@ namespace IdServer
       ApplicationManager.ErrorCtrl.assert(sessionInfo, account != null, (int)ErrorId.INVALID_SESSION_ACCOUNT_ID);
 
       IdentifierView identifier = (IdentifierView)viewModel.get(_email);
-      ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && identifier.password == _password, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
+      ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && BCrypt.Net.BCrypt.Verify(_password, identifier.password), (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier.accountId == account.accountId, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
 
       // JWT Auth

@@ -1,4 +1,5 @@
 using SharedClasses;
+using System;
 using System.Configuration;
 using System.Linq;
 
@@ -54,6 +55,7 @@ namespace IdServer
       ResetCode resetCode = resetCodeMgr.get(_object.userName);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, resetCode != null, (int)ErrorId.INVALID_RESET_CODE);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, resetCode.code == _object.code, (int)ErrorId.INVALID_RESET_CODE);
+      ApplicationManager.ErrorCtrl.assert(sessionInfo, resetCode.validTo > DateTime.UtcNow, (int)ErrorId.RESET_CODE_EXPIRED);
 
       body = string.Format(body, _object.code, _object.resetUrl);
       MailCtrl.send(_object.userName, subject, body);

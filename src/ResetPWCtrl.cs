@@ -18,6 +18,8 @@ namespace IdServer
       ApplicationManager.ErrorCtrl.assert(sessionInfo, resetCode.code == _object.code, (int) ErrorId.INVALID_RESET_CODE);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, resetCode.validTo > DateTime.UtcNow, (int) ErrorId.RESET_CODE_EXPIRED);
 
+      resetCode.validTo = DateTime.UtcNow;
+      codeMgr.set(resetCode);
       identifier.password = _object.password;
       return identifierMgr.set(identifier);
     }

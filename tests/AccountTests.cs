@@ -27,7 +27,10 @@ public class AccountTests
   {
     Identifier identifier = new Identifier() { userName = "new@test.example", password = "pw", accountId = Data.account().accountId, userId = 1 };
     Assert.Equal("1", new IdentifierCtrl().set(Data.session(identifier), identifier));
-    Assert.Equivalent(identifier, new IdentifierMgr().get(identifier.userName));
+    Identifier stored = new IdentifierMgr().get(identifier.userName);
+    Assert.True(BCrypt.Net.BCrypt.Verify("pw", stored.password));
+    stored.password = identifier.password;
+    Assert.Equivalent(identifier, stored);
   }
 
   [Fact]

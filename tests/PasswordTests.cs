@@ -61,8 +61,11 @@ public class PasswordTests
   public void resetSetsThePasswordWithTheStoredCode()
   {
     Identifier user = Data.user();
-    new ResetPWCtrl() { sessionInfo = Data.session(user) }.reset(new ResetPW() { userName = user.userName, code = generate(user).code, password = "reset" });
+    ResetPWCtrl ctrl = new ResetPWCtrl() { sessionInfo = Data.session(user) };
+    int code = generate(user).code;
+    ctrl.reset(new ResetPW() { userName = user.userName, code = code, password = "reset" });
     new IdentifierCtrl().signIn(user.userName, "reset");
+    Data.fails(ErrorId.RESET_CODE_EXPIRED, () => ctrl.reset(new ResetPW() { userName = user.userName, code = code, password = "again" }));
   }
 
   [Fact]
