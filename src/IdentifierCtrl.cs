@@ -56,8 +56,8 @@ namespace IdServer
       jwt.refreshToken = JWTMiddleWare.JWTCtrl.generateJwtToken(claims, true);
       jwt.companyName = account.companyName;
 
-      TokenMgr tokenMgr2 = new TokenMgr();
-      tokenMgr2.set(new Token()
+      TokenMgr tokenMgr = new TokenMgr();
+      tokenMgr.set(new Token()
       {
         id = jwt.refreshToken,
         bl = false
@@ -95,8 +95,8 @@ namespace IdServer
       jwt.accessToken = JWTMiddleWare.JWTCtrl.generateJwtToken(claims, false);
       jwt.refreshToken = JWTMiddleWare.JWTCtrl.generateJwtToken(claims, true);
 
-      TokenMgr tokenMgr2 = new TokenMgr();
-      tokenMgr2.set(new Token()
+      TokenMgr tokenMgr = new TokenMgr();
+      tokenMgr.set(new Token()
       {
         id = jwt.refreshToken,
         bl = false
