@@ -14,8 +14,7 @@ namespace IdServer
 
       identifier.password = _object.newPW;
 
-      string status = identifierMgr.set(identifier);
-      return status;
+      return identifierMgr.set(identifier);
     }
   }
 }

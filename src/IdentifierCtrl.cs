@@ -23,8 +23,7 @@ namespace IdServer
 
     public Identifier get (string _userName)
     {
-      IdentifierView identifier = (IdentifierView) viewModel.get(_userName);
-      return identifier;
+      return viewModel.get(_userName);
     }
 
     public void check (string _email)
@@ -36,7 +35,7 @@ namespace IdServer
 
     public JWTMiddleWare.JWT signIn (string _email, string _password)
     {
-      IdentifierView identifier = (IdentifierView)viewModel.get(_email);
+      Identifier identifier = viewModel.get(_email);
       if (identifier == null || !BCrypt.Net.BCrypt.Verify(_password, identifier.password))
         throw new Exception(ErrorCtrl.errorMsg(sessionInfo, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD));
 
@@ -68,7 +67,7 @@ namespace IdServer
 
     public void fullCheck(string _email, string _password)
     {
-      IdentifierView identifier = (IdentifierView)viewModel.get(_email);
+      Identifier identifier = viewModel.get(_email);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && identifier.accountId == sessionInfo.accountId, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && BCrypt.Net.BCrypt.Verify(_password, identifier.password), (int) ErrorId.INVALID_USERNAME_OR_PASSWORD);
     }
@@ -79,7 +78,7 @@ namespace IdServer
       Account account = accountMgr.get(_accountId);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, account != null, (int)ErrorId.INVALID_SESSION_ACCOUNT_ID);
 
-      IdentifierView identifier = (IdentifierView)viewModel.get(_email);
+      Identifier identifier = viewModel.get(_email);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier != null && BCrypt.Net.BCrypt.Verify(_password, identifier.password), (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
       ApplicationManager.ErrorCtrl.assert(sessionInfo, identifier.accountId == account.accountId, (int)ErrorId.INVALID_USERNAME_OR_PASSWORD);
 
