@@ -39,7 +39,7 @@ namespace SharedClasses
     {
       string path = Path.Combine(AppContext.BaseDirectory, _file.Replace('\\', Path.DirectorySeparatorChar));
       return XDocument.Load(path).Root.Elements("KeyValue")
-        .Where(x => (short)(int)x.Attribute("languageId") == _languageId)
+        .Where(x => (int)x.Attribute("languageId") == _languageId)
         .Select(x => new KeyValue() { key = (int)x.Attribute("key"), value = (string)x.Attribute("value") })
         .ToList();
     }
